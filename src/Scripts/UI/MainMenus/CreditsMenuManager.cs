@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class CreditsMenuManager : MonoBehaviour
+{
+    public string mainMenuName;
+
+    public void GoToMainMenu()
+    {
+        SceneManager.LoadScene(mainMenuName);
+    }
+}
