@@ -124,6 +124,11 @@ public class PhotographyHandler : MonoBehaviour
         if (newHighScoreIndex > -1) {
             // Saving photo portion adapted from:
             // https://gamedev.stackexchange.com/questions/168373/how-to-save-a-2d-image-in-application-persistentdatapath-and-retrieve-it
+            // Move the photos below it down a place with their scores.
+            for (int j = HIGH_SCORES_TRACKED - 1; j > newHighScoreIndex; j--) {
+                string photoAbove = Application.persistentDataPath + "/HighScorePhoto" + (j - 1).ToString() + ".png";
+                if (System.IO.File.Exists(photoAbove)) System.IO.File.Move(photoAbove, Application.persistentDataPath + "/HighScorePhoto" + j.ToString() + ".png", true);
+            }
             string jpgToSave = Application.persistentDataPath + "/HighScorePhoto" + newHighScoreIndex.ToString() + ".png";
             Debug.Log("Taking a photograph and storing it at: " + jpgToSave);
             System.IO.File.WriteAllBytes(jpgToSave, latestPhotoBytes);
@@ -217,8 +222,8 @@ public class PhotographyHandler : MonoBehaviour
             Texture2D photoTextureRGB = new Texture2D(this.photoFileWidth, this.photoFileHeight, TextureFormat.ARGB32, false);
             www.LoadImageIntoTexture(photoTextureRGB);
 
-            string jpgScoreRetrievalKey = PhotographyHandler.SCORE_PLAYER_PREF_PREFIX + index;
-            int retrievedScore = PlayerPrefs.GetInt(jpgScoreRetrievalKey);
+            // The handler's own scores are current; PlayerPrefs are written only on quit.
+            int retrievedScore = this.highScores[index];
 
             // also record image in our little struct for later retrieval.
             this.photoPreviews.Add(photoTextureRGB, retrievedScore);
