@@ -56,7 +56,7 @@ public class LevelManager : MonoBehaviour
         if(timeScoreCount >= TIME_INTERVAL)
         {
             timeScoreCount = 0f;
-            totalScore += 1;
+            totalScore += TIME_SCORE_AMOUNT;
             totalScoreText.text = totalScore.ToString();
         }
     }
