@@ -49,11 +49,11 @@ public class MeteorSpawner : MonoBehaviour
         spawnPosition += randomX * meteorSpawningArea.transform.right;
         spawnPosition += randomZ * meteorSpawningArea.transform.forward;
 
-        GameObject theMeteorInstance = (GameObject)Instantiate(meteorPrefab,spawnPosition,Quaternion.identity);
-        Rigidbody meteroRigidbody=theMeteorInstance.GetComponent<Rigidbody>();
-        meteroRigidbody.velocity =-meteorSpawningArea.transform.up * spawningSpeed;
-        meteroRigidbody.transform.forward = meteroRigidbody.velocity;
-        meteroRigidbody.angularVelocity = Vector3.forward * 10f;
+        GameObject theMeteorInstance = Instantiate(meteorPrefab,spawnPosition,Quaternion.identity);
+        Rigidbody meteorRigidbody=theMeteorInstance.GetComponent<Rigidbody>();
+        meteorRigidbody.velocity =-meteorSpawningArea.transform.up * spawningSpeed;
+        meteorRigidbody.transform.forward = meteorRigidbody.velocity;
+        meteorRigidbody.angularVelocity = Vector3.forward * 10f;
         theMeteorInstance.GetComponent<Lifetime>().lifeTime = meteorLifetime;
     }
     
