@@ -14,7 +14,7 @@ public class MainMenuController : MonoBehaviour
         // code adapted from: https://answers.unity.com/questions/930082/how-do-i-know-if-a-prefab-has-already-been-instant-1.html
         PhotographyHandler isPhotographyHandlerAlreadyInScene = FindObjectOfType<PhotographyHandler>();
         if (isPhotographyHandlerAlreadyInScene == null) {
-            GameObject handlerObject = Instantiate(this.photographyHandlerPrefab);
+            Instantiate(this.photographyHandlerPrefab);
         }
     }
 
